@@ -101,6 +101,7 @@ namespace GALREVAN.Communication.Business.Tests
             Assert.NotNull(await Get(first.Id));
 
             Assert.True(await NewService().DeleteManyAsync(_applicationId, new[] { first.Id, second.Id }));
+            Assert.Null(await Get(first.Id));
             Assert.Null(await Get(second.Id));
         }
     }

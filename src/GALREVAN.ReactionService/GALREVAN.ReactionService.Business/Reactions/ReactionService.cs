@@ -116,6 +116,7 @@ namespace GALREVAN.Communication.Business
                         throw new ArgumentException(IReactionService.Message_ReactionNotFound);
                     }
                     _dataContext.Reactions.Remove(Reaction);
+                    InvalidCache(id);
                 }
                 await _dataContext.SaveChangesAsync();
                 transaction.Commit();
