@@ -63,7 +63,7 @@ namespace GALREVAN.Communication.Business.Tests
         {
             var reaction = await Create();
             Assert.NotNull(await Get(reaction.Id));
-            Assert.Null(await Get(Guid.NewGuid()));
+            Assert.Null(await NewService().GetAsync(Guid.NewGuid(), reaction.Id));
         }
 
         [Fact]

@@ -45,7 +45,7 @@ namespace GALREVAN.Communication.Business
 
         public virtual async Task<ReactionEntity> GetAsync(Guid applicationId, Guid id)
         {
-            var cacheKey = BuildCacheKey(id);
+            var cacheKey = BuildCacheKey(applicationId, id);
 
             return await _cacheService.GetOrCreate(cacheKey, async () =>
             {
@@ -81,7 +81,7 @@ namespace GALREVAN.Communication.Business
             }
 
             await _dataContext.SaveChangesAsync();
-            InvalidCache(reaction.Id);
+            InvalidCache(applicationId, reaction.Id);
 
             return reaction;
         }
@@ -98,7 +98,7 @@ namespace GALREVAN.Communication.Business
             _dataContext.Reactions.Remove(Reaction);
 
             await _dataContext.SaveChangesAsync();
-            InvalidCache(Reaction.Id);
+            InvalidCache(applicationId, Reaction.Id);
 
             return Reaction;
         }
@@ -116,7 +116,7 @@ namespace GALREVAN.Communication.Business
                         throw new ArgumentException(IReactionService.Message_ReactionNotFound);
                     }
                     _dataContext.Reactions.Remove(Reaction);
-                    InvalidCache(id);
+                    InvalidCache(applicationId, id);
                 }
                 await _dataContext.SaveChangesAsync();
                 transaction.Commit();
@@ -128,16 +128,16 @@ namespace GALREVAN.Communication.Business
             }
         }
 
-        private void InvalidCache(Guid id)
+        private void InvalidCache(Guid applicationId, Guid id)
         {
-            var cacheKey = BuildCacheKey(id);
+            var cacheKey = BuildCacheKey(applicationId, id);
             var masterCacheKey = BuildCacheMasterKey();
             _cacheService.Remove(cacheKey);
             _cacheService.Remove(masterCacheKey);
         }
-        private string BuildCacheKey(Guid id)
+        private string BuildCacheKey(Guid applicationId, Guid id)
         {
-            return CachePrefix + id.ToString();
+            return CachePrefix + applicationId + "-" + id.ToString();
         }
 
         private string BuildCacheMasterKey()
