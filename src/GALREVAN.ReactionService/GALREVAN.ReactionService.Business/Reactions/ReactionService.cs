@@ -36,11 +36,7 @@ namespace GALREVAN.Communication.Business
                 items = items.Where(q => q.ObjectId.ToString().Equals(queryModel.ObjectId));
             }
 
-            var sort = string.Empty;
-            sort = queryModel.Sort;
-
-
-            return await items.GetPagedAsync(queryModel.CurrentPage.Value, queryModel.PageSize.Value, sort);
+            return await items.GetPagedAsync(queryModel.CurrentPage.Value, queryModel.PageSize.Value, queryModel.Sort);
         }
 
         public virtual async Task<ReactionEntity> GetAsync(Guid applicationId, Guid id)
