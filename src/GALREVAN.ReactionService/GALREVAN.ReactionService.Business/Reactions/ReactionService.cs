@@ -77,7 +77,7 @@ namespace GALREVAN.Communication.Business
             }
 
             await _dataContext.SaveChangesAsync();
-            InvalidCache(applicationId, reaction.Id);
+            InvalidateCache(applicationId, reaction.Id);
 
             return reaction;
         }
@@ -94,7 +94,7 @@ namespace GALREVAN.Communication.Business
             _dataContext.Reactions.Remove(Reaction);
 
             await _dataContext.SaveChangesAsync();
-            InvalidCache(applicationId, Reaction.Id);
+            InvalidateCache(applicationId, Reaction.Id);
 
             return Reaction;
         }
@@ -112,7 +112,7 @@ namespace GALREVAN.Communication.Business
                         throw new ArgumentException(IReactionService.Message_ReactionNotFound);
                     }
                     _dataContext.Reactions.Remove(Reaction);
-                    InvalidCache(applicationId, id);
+                    InvalidateCache(applicationId, id);
                 }
                 await _dataContext.SaveChangesAsync();
                 transaction.Commit();
@@ -124,7 +124,7 @@ namespace GALREVAN.Communication.Business
             }
         }
 
-        private void InvalidCache(Guid applicationId, Guid id)
+        private void InvalidateCache(Guid applicationId, Guid id)
         {
             var cacheKey = BuildCacheKey(applicationId, id);
             var masterCacheKey = BuildCacheMasterKey();
