@@ -11,7 +11,7 @@ namespace GALREVAN.Communication.Business
     {
         public const string Message_ReactionNotFound = "ReactionNotFound";
         Task<ReactionEntity> GetAsync(Guid applicationId, Guid id);
-        Task<Pagination<ReactionEntity>> GetAllAsync(Guid applicationId, ReactionQueryModel reaction);
+        Task<Pagination<ReactionEntity>> GetAllAsync(Guid applicationId, ReactionQueryModel queryModel);
         Task<ReactionEntity> SaveAsync(Guid applicationId, ReactionEntity reaction, RequestUser actor);
         Task<ReactionEntity> DeleteAsync(Guid applicationId, Guid id);
         Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds);
